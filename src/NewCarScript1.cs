@@ -473,10 +473,10 @@ public class NewCarScript1 : MonoBehaviour
         public void OnGUI()
 
         {
-                float minutes = Mathf.Floor(timer / 60);
+                float minutes = Mathf.Floor(Mathf.RoundToInt(timer) / 60);
                 // Seconds are rounded, so the intro checks below compare whole numbers. Each one
                 // matches on every GUI call for about a second.
-                float seconds = Mathf.RoundToInt(timer % 60);
+                float seconds = Mathf.RoundToInt(timer) % 60;
 
                 String m;
                 String s;
