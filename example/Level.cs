@@ -134,6 +134,8 @@ public class Level
     public object Field(string name) =>
         typeof(NewCarScript1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(script);
 
+    public static string Sound(AudioSource audio) => audio.isPlaying ? "playing" : audio.paused ? "paused" : "stopped";
+
     public string State()
     {
         var banner = (BannerView)Field("bannerView");
@@ -151,8 +153,7 @@ public class Level
             "blips: " + string.Join("  ", objects.Where(o => o.GetComponent<Blip>() != null)
                 .Select(o => $"{o.name} {o.transform.localPosition}")),
             "sounds: " + string.Join("  ", objects.Where(o => o.audio != null).Select(o => $"{o.name} "
-                + (o.audio.isPlaying ? "playing" : o.audio.paused ? "paused" : "stopped")
-                + string.Concat(o.audio.playedOnce.Select(clip => " +" + clip.name)))),
+                + Sound(o.audio) + string.Concat(o.audio.playedOnce.Select(clip => " +" + clip.name)))),
             $"banner {banner.position} loaded {banner.loaded} hidden {banner.hidden} destroyed {banner.destroyed}"
                 + $"  interstitial loaded {interstitial?.loaded ?? false}  chartboost interstitials {Chartboost.shown.Count}");
     }

@@ -19,7 +19,7 @@ public class LevelTests
 
     bool Shown(string name) => level.Find(name).activeSelf;
     WheelCollider Wheel(string name) => level.Find(name).GetComponent<WheelCollider>();
-    string Sound(string name) => level.Find(name).audio.isPlaying ? "playing" : "paused";
+    string Sound(string name) => Level.Sound(level.Find(name).audio);
     bool BrakeLights => level.script.leftBrakeLight.GetComponent<Renderer>().enabled;
     Vector3 Blip(string name) => level.Find(name).transform.localPosition;
 
