@@ -332,6 +332,7 @@ public class NewCarScript1 : MonoBehaviour
 						minimapobject.SetActive (true);
 						meter.SetActive (true);
 						tmeter.SetActive (true);
+						this.gameObject.audio.UnPause ();
 						mCamera.audio.Play ();
 						engine.audio.Play ();
 		

@@ -190,10 +190,13 @@ namespace UnityEngine
     {
         public float volume = 1, pitch = 1;
         public bool isPlaying, paused;
+        bool started;
         public readonly List<AudioClip> playedOnce = new List<AudioClip>();
 
-        public void Play() { isPlaying = true; paused = false; }
+        // Play on a paused source resumes it; UnPause resumes without starting a stopped one.
+        public void Play() { isPlaying = started = true; paused = false; }
         public void Pause() { isPlaying = false; paused = true; }
+        public void UnPause() { isPlaying = started; paused = false; }
         public void PlayOneShot(AudioClip clip) { playedOnce.Add(clip); }
     }
 

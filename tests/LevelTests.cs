@@ -195,6 +195,8 @@ public class LevelTests
         Assert.False(Shown("mainMenuImage") || Shown("vagueImage"));
         Assert.True(Shown("accelerometer") && Shown("pp"));
         Assert.Equal("playing", Sound("engine"));
+        // The car's own source, which plays the crash sounds, is unpaused too.
+        Assert.Equal("stopped", Sound("car"));
     }
 
     [Fact]
