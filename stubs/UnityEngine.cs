@@ -189,14 +189,15 @@ namespace UnityEngine
     public class AudioSource : Component
     {
         public float volume = 1, pitch = 1;
-        public bool isPlaying, paused;
+        public bool paused;
         bool started;
+        public bool isPlaying => started && !paused;
         public readonly List<AudioClip> playedOnce = new List<AudioClip>();
 
         // Play on a paused source resumes it; UnPause resumes without starting a stopped one.
-        public void Play() { isPlaying = started = true; paused = false; }
-        public void Pause() { isPlaying = false; paused = true; }
-        public void UnPause() { isPlaying = started; paused = false; }
+        public void Play() { started = true; paused = false; }
+        public void Pause() { paused = true; }
+        public void UnPause() { paused = false; }
         public void PlayOneShot(AudioClip clip) { playedOnce.Add(clip); }
     }
 
