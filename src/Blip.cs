@@ -24,7 +24,7 @@ public class Blip : MonoBehaviour
     /// </summary>
     void LateUpdate()
     {
-        Vector2 p = map[0].TransfromPosition(target.position);
+        Vector2 p = map[0].TransformPosition(target.position);
         if (KeepInBounds)
             p = map[0].MoveInside(p);
         myRect.localPosition = p;

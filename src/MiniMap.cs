@@ -13,7 +13,7 @@ public class MiniMap : MonoBehaviour
     /// The offset on the ground plane (x, z) from the centre object, scaled: a position on the
     /// panel, whose middle is the centre object.
     /// </summary>
-    public Vector2 TransfromPosition(Vector3 position)
+    public Vector2 TransformPosition(Vector3 position)
     {
         Vector3 offset = position - center.position;
         return new Vector2(offset.x * zoom, offset.z * zoom);

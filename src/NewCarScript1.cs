@@ -276,7 +276,7 @@ public class NewCarScript1 : MonoBehaviour
         if (other.tag != "Destination" && other.tag != "CheckPoint" && other.tag != "Road") { audio.PlayOneShot(crashSound); }
     }
 
-        private void SteelWheels()
+        private void SteerWheels()
         {
             if (leftPressed)
             {
@@ -441,7 +441,7 @@ public class NewCarScript1 : MonoBehaviour
             
 
             //---------- Function to steer ------------------------
-            SteelWheels();
+            SteerWheels();
 
             //----------- Steering input --------------------------
             if (leftPressed == true && steerangle < 20.0f)
