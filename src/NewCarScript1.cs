@@ -12,7 +12,7 @@ using GoogleMobileAds.Api;
 public class NewCarScript1 : MonoBehaviour
 {
         private Vector3 initialPosition;
-        private Vector3 initialPosition1;
+        private Vector3 initialRotation;
         public GameObject carbody;
         private string sceneName;
         public AudioClip failAlert;
@@ -48,7 +48,7 @@ public class NewCarScript1 : MonoBehaviour
         public GameObject leftBrakeLight;
         public GameObject rightBrakeLight;
         /// <summary>
-        /// Respawn uses initialPosition and initialPosition1, not this field.
+        /// Respawn uses initialPosition and initialRotation, not this field.
         /// </summary>
         public Vector3 lastCheckpointPosition;
 		public GameObject disabling;
@@ -92,7 +92,7 @@ public class NewCarScript1 : MonoBehaviour
 	/// Set by buildInterstitial so the time-out block in Update runs only once. Without it, banner
 	/// Destroy and the fail sound would repeat every frame while timer sits at 1.
 	/// </summary>
-	private bool iCalled=false;
+	private bool interstitialBuilt=false;
 
         private void RequestBanner()
         {
@@ -116,7 +116,7 @@ public class NewCarScript1 : MonoBehaviour
 		go.SetActive(false);
                 sceneName = Application.loadedLevelName;
                 // This is the respawn point until a checkpoint trigger replaces it.
-                // initialPosition1 stays at zero until then, so respawning first gives identity
+                // initialRotation stays at zero until then, so respawning first gives identity
                 // rotation.
                 initialPosition = this.gameObject.transform.position;
 
@@ -269,7 +269,7 @@ public class NewCarScript1 : MonoBehaviour
 		}
         if (other.tag == "CheckPoint") {
             initialPosition = other.transform.position;
-            initialPosition1 = other.transform.rotation.eulerAngles;
+            initialRotation = other.transform.rotation.eulerAngles;
         }
         // Any trigger not tagged as goal, checkpoint or road plays the crash sound, so new trigger
         // tags must be added here to stay silent.
@@ -395,7 +395,7 @@ public class NewCarScript1 : MonoBehaviour
 
             //-------- Timer ----------
             if (timer > 1.0f) { timer -= Time.deltaTime; }
-            else if (!iCalled)
+            else if (!interstitialBuilt)
             {
                 // bannerView must already exist. It is created in Start.
                 bannerView.Hide();
@@ -468,7 +468,7 @@ public class NewCarScript1 : MonoBehaviour
                 interstitial = new InterstitialAd("YOUR_INTERSTITIAL_AD_UNIT_ID");
                 AdRequest request = new AdRequest.Builder().Build();
                 interstitial.LoadAd(request);
-                iCalled = true;
+                interstitialBuilt = true;
         }
 
         public void OnGUI()
@@ -567,7 +567,7 @@ public class NewCarScript1 : MonoBehaviour
 				// The rotation is overwritten on the next line with the checkpoint's stored Euler
 				// angles.
 				this.gameObject.transform.rotation = Quaternion.identity;
-				this.gameObject.transform.rotation = Quaternion.Euler (initialPosition1);
+				this.gameObject.transform.rotation = Quaternion.Euler (initialRotation);
 			}
 		}
 }
