@@ -203,7 +203,7 @@ public class NewCarScript1 : MonoBehaviour
 
             wheel_backleft.brakeTorque = 0.0f;
             wheel_backright.brakeTorque = 0.0f;
-			// This flag is never read in the shown code.
+			// This flag is never read.
 			isBraked=true;
 
 
@@ -231,8 +231,8 @@ public class NewCarScript1 : MonoBehaviour
             wheel_frontleft.steerAngle = 0f;
             wheel_frontright.steerAngle = 0f;
 
-                        w_fl.localEulerAngles = new Vector3(0, 0, 0);
-                        w_fr.localEulerAngles = new Vector3(0, 0, 0);
+                        w_fl.localEulerAngles = Vector3.zero;
+                        w_fr.localEulerAngles = Vector3.zero;
         }
         public void rightDownEvent() {
                 rightPressed = true;
@@ -386,13 +386,6 @@ public class NewCarScript1 : MonoBehaviour
                 rightBrakeLight.GetComponent<Renderer>().enabled = false;
             }
 
-            Vector3 localVelocity = this.transform.GetComponent<Rigidbody>().transform.forward;
-
-            if (downPressed == true)
-            {
-                Vector3 localVel = this.transform.InverseTransformDirection(GetComponent<Rigidbody>().velocity);
-            }
-
             //-------- Timer ----------
             if (timer > 1.0f) { timer -= Time.deltaTime; }
             else if (!interstitialBuilt)
@@ -422,15 +415,15 @@ public class NewCarScript1 : MonoBehaviour
 
             //---------- Smooth rotation de wheels locally ----------
 
-            if (GetComponent<Rigidbody>().velocity.z > new Vector3(0.0f, 0.0f, 0.0f).z) {
+            if (GetComponent<Rigidbody>().velocity.z > 0.0f) {
                 rotangle++;
             }
 
-            if (GetComponent<Rigidbody>().velocity.z == new Vector3(0.0f, 0.0f, 0.0f).z) {
+            if (GetComponent<Rigidbody>().velocity.z == 0.0f) {
                 rotangle--;
             }
 
-            if (GetComponent<Rigidbody>().velocity.z < new Vector3(0.0f, 0.0f, 0.0f).z) {
+            if (GetComponent<Rigidbody>().velocity.z < 0.0f) {
                 rotangle--;
             }
             
@@ -490,7 +483,7 @@ public class NewCarScript1 : MonoBehaviour
                 }
 
                 if (seconds < 10) {
-                        s = "0" + Mathf.RoundToInt(seconds).ToString();
+                        s = "0" + seconds.ToString();
                 }
                 else {
                         s = seconds.ToString();
@@ -539,12 +532,10 @@ public class NewCarScript1 : MonoBehaviour
                 // seems to start at "go".
                 if (((minutes <= 3.0f) && (seconds <= 30.0f)) || (minutes < 3.0f))
                 {
-                    String caption3 = " " + m + ":" + s;
-                    sped.text = caption3;
+                    sped.text = " " + m + ":" + s;
                 }
                 else {
-                        String caption4 = "0" + 3 + ":" + 30;
-                    sped.text = caption4;
+                    sped.text = "03:30";
                 }
 
 	}

@@ -110,25 +110,6 @@ namespace UnityEngine
             get => Quaternion.Euler(localEulerAngles);
             set => localEulerAngles = value.eulerAngles;
         }
-
-        public Vector3 forward => Turn(new Vector3(0, 0, 1), localEulerAngles, 1);
-
-        public Vector3 InverseTransformDirection(Vector3 direction) => Turn(direction, -1 * localEulerAngles, -1);
-
-        // Unity turns about z, then x, then y; the inverse turns back in the opposite order.
-        static Vector3 Turn(Vector3 v, Vector3 angles, int order)
-        {
-            if (order > 0) return About(About(About(v, 2, angles.z), 0, angles.x), 1, angles.y);
-            return About(About(About(v, 1, angles.y), 0, angles.x), 2, angles.z);
-        }
-
-        static Vector3 About(Vector3 v, int axis, float degrees)
-        {
-            var (sin, cos) = MathF.SinCos(degrees * MathF.PI / 180);
-            if (axis == 0) return new Vector3(v.x, cos * v.y - sin * v.z, sin * v.y + cos * v.z);
-            if (axis == 1) return new Vector3(cos * v.x + sin * v.z, v.y, cos * v.z - sin * v.x);
-            return new Vector3(cos * v.x - sin * v.y, sin * v.x + cos * v.y, v.z);
-        }
     }
 
     /// <summary>The size of a UI rect; its pivot is at its centre.</summary>
