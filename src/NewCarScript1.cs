@@ -467,7 +467,7 @@ public class NewCarScript1 : MonoBehaviour
         public void OnGUI()
 
         {
-                float minutes = Mathf.Floor(Mathf.RoundToInt(timer) / 60);
+                float minutes = Mathf.RoundToInt(timer) / 60;
                 // Seconds are rounded, so the intro checks below compare whole numbers. Each one
                 // matches on every GUI call for about a second.
                 float seconds = Mathf.RoundToInt(timer) % 60;
